@@ -137,9 +137,10 @@ namespace Xamarin.UITest.Integration.NUnit3
 			var excludeReason = runState;
 			// A reason that is present and not blank is appended: runstate "Ignored" with reason
 			// "flaky" gives "Ignored: flaky".
-			if (node.Attributes["ignorereason"] != null && !string.IsNullOrWhiteSpace(node.Attributes["ignorereason"].Value))
+			var reason = node.SelectSingleNode("properties/property[@name='_SKIPREASON']/@value");
+			if (reason != null && !string.IsNullOrWhiteSpace(reason.Value))
 			{
-				excludeReason = $"{runState}: {node.Attributes["ignorereason"].Value}";
+				excludeReason = $"{runState}: {reason.Value}";
 			}
 			return excludeReason;
 		}
