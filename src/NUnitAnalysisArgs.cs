@@ -23,7 +23,6 @@ namespace Xamarin.UITest.Integration.Shared
 			for (var i = 1; i < args.Length; i++)
 			{
 				var split = args[i].IndexOf('=');
-				var value = split < 0 ? "" : args[i].Substring(split + 1);
 				var list = split < 0 ? null : args[i].Substring(0, split) switch
 				{
 					"--include" => includedCategories,
@@ -31,11 +30,11 @@ namespace Xamarin.UITest.Integration.Shared
 					"--fixture" => fixtures,
 					_ => null
 				};
-				if (list == null || value.Length == 0)
+				if (list == null || split == args[i].Length - 1)
 				{
 					throw new DocoptInputErrorException();
 				}
-				list.Add(value);
+				list.Add(args[i].Substring(split + 1));
 			}
 
 			Fixtures = fixtures.ToArray();
