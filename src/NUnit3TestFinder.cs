@@ -90,9 +90,7 @@ namespace Xamarin.UITest.Integration.NUnit3
 			// Drops the dot and the case name from the full name: fullname "A.B.Login" with name
 			// "Login" gives "A.B".
 			var testFixtureType = fullName.Substring(0, fullName.Length - 1 - name.Length);
-			string excludeReason = null;
-
-			excludeReason = GetExcludeReason(node, filteredResults);
+			var excludeReason = GetExcludeReason(node, filteredResults);
 			if (string.IsNullOrEmpty(excludeReason) && node.ParentNode != null)
 			{
 				// The parent is checked with a null filtered set, so only its run state counts; an
