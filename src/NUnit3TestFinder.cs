@@ -11,7 +11,6 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using NUnit;
-using NUnit.Framework;
 using NUnit.Framework.Interfaces;
 using NUnit.Engine;
 using Xamarin.UITest.Shared.AssemblyAnalysis;

@@ -7,7 +7,6 @@ using System;
 using DocoptNet;
 using Xamarin.UITest.Integration.Shared;
 using Newtonsoft.Json;
-using System.Xml;
 using Xamarin.UITest.Shared.AssemblyAnalysis;
 
 namespace Xamarin.UITest.Integration.NUnit3
@@ -21,7 +20,7 @@ namespace Xamarin.UITest.Integration.NUnit3
 				var analysisArgs = new NUnitAnalysisArgs(args);
 
 				var finder = new NUnit3TestFinder();
-				Console.WriteLine(JsonConvert.SerializeObject(finder.Find(args[0], analysisArgs.Fixtures, analysisArgs.IncludedCategories, analysisArgs.ExcludedCategories), Newtonsoft.Json.Formatting.Indented));
+				Console.WriteLine(JsonConvert.SerializeObject(finder.Find(args[0], analysisArgs.Fixtures, analysisArgs.IncludedCategories, analysisArgs.ExcludedCategories), Formatting.Indented));
 				Environment.Exit(0);
 			}
 			catch (DocoptInputErrorException)
